@@ -20,9 +20,9 @@ public class PlayTests {
 
 	static T Hidden<T>() where T : Component
 	{
-		GameObject Object = new GameObject(typeof(T).Name);
-		Object.SetActive(false);
-		return Object.AddComponent<T>();
+		GameObject Target = new GameObject(typeof(T).Name);
+		Target.SetActive(false);
+		return Target.AddComponent<T>();
 	}
 
 	[Fact]
