@@ -242,7 +242,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	/// call once UnloadCheck.isDone, then switches state. StateChangeKind values: 0 main menu, 1
 	/// retry, 2 next stage (world map), 3 stage map.
 	/// </summary>
-	private void StateChange_Opration()
+	private void StateChange_Operation()
 	{
 		if(StateChangeCount == 1){
 			// The count is advanced first, so phase 1 runs only once even though it is polled

@@ -97,7 +97,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 				BossClearEvent_Update();
 		}
 		else if(Play_State == State.State_Changing)
-			StateChange_Opration();
+			StateChange_Operation();
 	}
 
 	/// <summary>
