@@ -371,11 +371,11 @@ public partial class Main_Play_Script : MonoBehaviour {
 	/// </summary>
 	public class BattingPointComparer : System.Collections.IComparer{
 		int System.Collections.IComparer.Compare(object a, object b){
-			float FristNum = (float)a;
+			float FirstNum = (float)a;
 			float SecondNum = (float)b;
-			print("FristNum = " + FristNum + ", SecondNum = " + SecondNum);
-			if(FristNum == SecondNum) return 0;
-			else if(FristNum > SecondNum) return -1;
+			print("FristNum = " + FirstNum + ", SecondNum = " + SecondNum);
+			if(FirstNum == SecondNum) return 0;
+			else if(FirstNum > SecondNum) return -1;
 			else return 1;
 		}
 	}
