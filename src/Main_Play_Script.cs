@@ -106,14 +106,13 @@ public partial class Main_Play_Script : MonoBehaviour {
 			for(int i=0; i<BossEvent_Set.Length; i++){
 				BossEvent_Set[i] = GameObject.Find((i+1)+"_BossEvent_Set").GetComponent<Transform>();
 				
-		      Transform[] Children_Set = BossEvent_Set[i].gameObject.GetComponentsInChildren<Transform>();
-		      foreach (Transform Children in Children_Set){
-					if(Children.name.Equals("1_PBE_Boss_Img"))
-						PBE_Boss_Img[i,0] = Children.GetComponent<PackedSprite>();
-					if(Children.name.Equals("2_PBE_Boss_Img"))
-						PBE_Boss_Img[i,1] = Children.GetComponent<PackedSprite>();
-					if(Children.name.Equals("3_PBE_Boss_Img"))
-						PBE_Boss_Img[i,2] = Children.GetComponent<PackedSprite>();
+		      foreach (Transform Child in BossEvent_Set[i].gameObject.GetComponentsInChildren<Transform>()){
+					if(Child.name.Equals("1_PBE_Boss_Img"))
+						PBE_Boss_Img[i,0] = Child.GetComponent<PackedSprite>();
+					if(Child.name.Equals("2_PBE_Boss_Img"))
+						PBE_Boss_Img[i,1] = Child.GetComponent<PackedSprite>();
+					if(Child.name.Equals("3_PBE_Boss_Img"))
+						PBE_Boss_Img[i,2] = Child.GetComponent<PackedSprite>();
 		      }
 			}
 		}
