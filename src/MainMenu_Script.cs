@@ -34,7 +34,7 @@ public class MainMenu_Script : MonoBehaviour {
 	private UIPanel Panel_Open(UIPanel Panel, string Name)
 	{
 		if(Panel == null){
-			Instantiate((Resources.Load("0_Prefab/1_MainMenu_Prefab/" + Name) as GameObject)).name = Name;
+			Instantiate(Resources.Load("0_Prefab/1_MainMenu_Prefab/" + Name)).name = Name;
 			Panel = GameObject.Find(Name).GetComponent<UIPanel>();
 			Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 		}

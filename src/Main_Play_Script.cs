@@ -14,7 +14,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Pause_Panel_Open()
 	{
 		if(Pause_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Pause_Panel") as GameObject)).name = "Pause_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Pause_Panel")).name = "Pause_Panel";
 			Pause_Panel = GameObject.Find("Pause_Panel").GetComponent<UIPanel>();
 			Pause_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -34,7 +34,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Play_Stage_Clear_Panel_Open()
 	{
 		if(Play_Stage_Clear_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Stage_Clear_Panel") as GameObject)).name = "Play_Stage_Clear_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Stage_Clear_Panel")).name = "Play_Stage_Clear_Panel";
 			Play_Stage_Clear_Panel = GameObject.Find("Play_Stage_Clear_Panel").GetComponent<UIPanel>();
 			Play_Stage_Clear_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -75,7 +75,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Play_Stage_Fail_Panel_Open()
 	{
 		if(Play_Stage_Fail_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Stage_Fail_Panel") as GameObject)).name = "Play_Stage_Fail_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Stage_Fail_Panel")).name = "Play_Stage_Fail_Panel";
 			Play_Stage_Fail_Panel = GameObject.Find("Play_Stage_Fail_Panel").GetComponent<UIPanel>();
 			Play_Stage_Fail_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -99,7 +99,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Play_BossOpenEvent_Panel_Open()
 	{
 		if(Play_BossOpenEvent_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_BossOpenEvent_Panel") as GameObject)).name = "Play_BossOpenEvent_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_BossOpenEvent_Panel")).name = "Play_BossOpenEvent_Panel";
 			Play_BossOpenEvent_Panel = GameObject.Find("Play_BossOpenEvent_Panel").GetComponent<UIPanel>();
 			Play_BossOpenEvent_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -148,7 +148,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Play_BossClearEvent_Panel_Open()
 	{
 		if(Play_BossClearEvent_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_BossClearEvent_Panel") as GameObject)).name = "Play_BossClearEvent_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_BossClearEvent_Panel")).name = "Play_BossClearEvent_Panel";
 			Play_BossClearEvent_Panel = GameObject.Find("Play_BossClearEvent_Panel").GetComponent<UIPanel>();
 			Play_BossClearEvent_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -171,7 +171,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 		if(Endless_Stage_Check == false)
 			return;
 		if(Play_EndlessWave_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_EndlessWave_Panel") as GameObject)).name = "Play_EndlessWave_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_EndlessWave_Panel")).name = "Play_EndlessWave_Panel";
 			Play_EndlessWave_Panel = GameObject.Find("Play_EndlessWave_Panel").GetComponent<UIPanel>();
 			Play_EndlessWave_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -185,7 +185,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Play_EndlessClear_Panel_Open()
 	{
 		if(Play_EndlessClear_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_EndlessClear_Panel") as GameObject)).name = "Play_EndlessClear_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_EndlessClear_Panel")).name = "Play_EndlessClear_Panel";
 			Play_EndlessClear_Panel = GameObject.Find("Play_EndlessClear_Panel").GetComponent<UIPanel>();
 			Play_EndlessClear_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			
@@ -218,7 +218,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	private void Ending_Panel_Open()
 	{
 		if(Ending_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Ending_Panel") as GameObject)).name = "Ending_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Ending_Panel")).name = "Ending_Panel";
 			Ending_Panel = GameObject.Find("Ending_Panel").GetComponent<UIPanel>();
 			Ending_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 			

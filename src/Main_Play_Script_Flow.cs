@@ -51,7 +51,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 	public void MainPlay_Init()
 	{
 		if(Play_Control_UI_Panel == null){
-			Instantiate((Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Control_UI_Panel") as GameObject)).name = "Play_Control_UI_Panel";
+			Instantiate(Resources.Load("0_Prefab/2_MainPlay_Prefab/Play_Control_UI_Panel")).name = "Play_Control_UI_Panel";
 			Play_Control_UI_Panel = GameObject.Find("Play_Control_UI_Panel").GetComponent<UIPanel>();
 			Play_Control_UI_Panel.transform.parent = GameObject.Find("1_UI_Object").transform;
 
