@@ -57,7 +57,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 		PSC_Star_Img.PlayAnim(StageClearGetStar - 1);
 		// Seconds are truncated to an int, so H=1, M=5, S=7.8 gives "01 : 05 : 07".
 		PSC_Time_Text.Text = string.Format("{0:D2}", StageClearTime_H) + " : " + string.Format("{0:D2}", StageClearTime_M) + " : " + string.Format("{0:D2}", (int)StageClearTime_S);
-		PSC_Gold_Text.Text = "" + _G._I.String_Format(StageClearGetGold);
+		PSC_Gold_Text.Text = _G._I.String_Format(StageClearGetGold);
 		for(int i=0; i<PSC_Item_Img.Length; i++){
 			// A -1 entry is an empty item slot and shows animation 9. Any other entry is one-based
 			// and is shifted down by one.
@@ -86,7 +86,7 @@ public partial class Main_Play_Script : MonoBehaviour {
 			PSF_Exit_Button.SetValueChangedDelegate(MainPlay_Button_Delegate);
 		}
 		Play_Stage_Fail_Panel.BringIn();
-		PSF_Gold_Text.Text = "" + _G._I.String_Format(StageClearGetGold);
+		PSF_Gold_Text.Text = _G._I.String_Format(StageClearGetGold);
 		SoundEFF_Script._I.Play(12);
 		SoundCheck = 100;
 		SoundBGM_Script._I.Stop();
@@ -208,8 +208,8 @@ public partial class Main_Play_Script : MonoBehaviour {
 		PEC_WaveTime_Text[0].Text = string.Format("{0:D3}", StageClearTime_H);
 		PEC_WaveTime_Text[1].Text = string.Format("{0:D2}", StageClearTime_M);
 		PEC_WaveTime_Text[2].Text = string.Format("{0:D2}", (int)StageClearTime_S);
-		PEC_Gold_Text.Text = "" + _G._I.String_Format(StageClearGetGold);
-		PEC_Exp_Text.Text = "" + _G._I.String_Format(Endless_Wave_EXPSum);
+		PEC_Gold_Text.Text = _G._I.String_Format(StageClearGetGold);
+		PEC_Exp_Text.Text = _G._I.String_Format(Endless_Wave_EXPSum);
 		SoundEFF_Script._I.Play(13);
 		SoundCheck = 100;
 		SoundBGM_Script._I.Stop();
